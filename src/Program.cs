@@ -22,13 +22,11 @@ namespace UniversalStarterCmd
             // Pick correct 32/64 bit Native module
             if (Environment.Is64BitProcess)
             {
-                // Replaces every ".exe" occurrence in the lowered path, including any in directory
-                // names.
-                filename = filename.Replace(".exe", "x64.exe");
+                filename = Regex.Replace(filename, @"\.exe$", "x64.exe");
             }
             else
             {
-                filename = filename.Replace(".exe", "x86.exe");
+                filename = Regex.Replace(filename, @"\.exe$", "x86.exe");
             }
                 
             // Forward the args and capture our exit code
