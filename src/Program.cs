@@ -5,8 +5,6 @@ using System.Text.RegularExpressions;
 using Diag = System.Diagnostics;
 using ComponentModel = System.ComponentModel;
 using Reflection = System.Reflection;
-using Threading = System.Threading;
-using Runtime = System.Runtime;
 
 namespace UniversalStarterCmd
 {
